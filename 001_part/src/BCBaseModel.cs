@@ -3,10 +3,7 @@ using System.Data;
 using Framework.DAL;
 using System.Reflection;
 using System.Collections;
-using Framework.Lib.Util;
 using Framework.Lib.Entity;
-using Framework.Lib.Class;
-using Framework.Lib.Constants;
 using Framework.baInterfaces;
 
 namespace App.BusinessController

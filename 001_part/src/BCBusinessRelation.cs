@@ -4,10 +4,7 @@ namespace App.BusinessController
     using System.Data;
     using System.Reflection;
     using Framework.DAL;
-    using Framework.Lib.Util;
-    using Framework.Lib.Class;
     using Framework.Lib.Entity;
-    using Framework.Lib.Constants;
     using Framework.baInterfaces;
 
     public class BusinessRelation

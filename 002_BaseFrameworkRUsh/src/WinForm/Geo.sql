@@ -1,0 +1,11 @@
+CREATE TABLE GeoTable (
+    ID       INTEGER PRIMARY KEY AUTOINCREMENT,
+    ParentID INTEGER,
+    Name     TEXT
+);
+
+CREATE TABLE GeoDetailTable (
+    ID         INTEGER PRIMARY KEY AUTOINCREMENT,
+    GeoTableFK INTEGER,
+    Name       TEXT
+);
