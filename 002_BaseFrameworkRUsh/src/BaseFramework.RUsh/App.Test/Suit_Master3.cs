@@ -7,7 +7,6 @@ using NUnit.Framework;
 using App.WinForm.SetEditors;
 using Framework.baInterfaces;
 using Test;
-using App.Controller.Managers;
 
 namespace Test
 {
