@@ -304,7 +304,7 @@ namespace App.BusinessController
             }
             catch (Exception cause)
             {
-                BindingRelation.MasterBindingManager.TransactionState = BindingRelation.MasterBindingManager.DefaultTransactionState;
+                BindingRelation.DetailBindingManager.TransactionState = BindingRelation.DetailBindingManager.DefaultTransactionState;
 
                 OnException(this, new BusinessRelationExceptionEventArgs((Framework.Lib.wiseException)cause, MethodBase.GetCurrentMethod()));
             }

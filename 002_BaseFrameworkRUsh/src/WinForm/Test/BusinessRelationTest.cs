@@ -53,5 +53,30 @@ namespace Test
             Assert.AreEqual(0, form.BindingManager.Count);
             Assert.AreEqual(0, GeoRows());
         }
+
+        [Test]
+        public void A_Failed_Detail_Delete_Keeps_The_Row()
+        {
+            LookupForm form = new LookupForm();
+            form.BindingRelation.Relation = RelationKind.LookupRelation;
+            form.BindingRelation.Bind();
+            form.BusinessRelation.InternalException += delegate { };
+            DataTable details = (DataTable)form.DetailBindingManager.DataSource;
+            form.DetailBindingManager.TransactionState = TransactionStateKind.AddInitMode;
+            form.DetailBindingManager["Name"] = "Kept";
+            form.DetailBindingManager.TransactionState = TransactionStateKind.ImmediateSaveMode;
+
+            details.TableName = "NoSuchTable";
+            form.DetailBindingManager.TransactionState = TransactionStateKind.DeleteInitMode;
+            form.DetailBindingManager.TransactionState = TransactionStateKind.ImmediateSaveMode;
+
+            Assert.AreEqual(1, form.DetailBindingManager.Count);
+            Assert.AreEqual(TransactionStateKind.BrowseMode, form.DetailBindingManager.TransactionState);
+
+            details.TableName = "GeoDetailTable";
+            form.DetailBindingManager.TransactionState = TransactionStateKind.DeleteInitMode;
+            form.DetailBindingManager.TransactionState = TransactionStateKind.ImmediateSaveMode;
+            Assert.AreEqual(0, new BaseModel().FetchData(new DataTable("GeoDetailTable")));
+        }
     }
 }
