@@ -100,24 +100,14 @@ namespace Framework.DAL
 
         public int Insert(baToken theFields)
         {
-            List<string> names = new List<string>();
-            foreach (baToken.baField field in theFields.Fields)
-                if (field != theFields.AutoField)
-                    names.Add(field.Column.ColumnName);
-
             return Convert.ToInt32(Execute(theFields, false, "INSERT INTO " + theFields.TableName +
-                " (" + string.Join(", ", names) + ") VALUES (@" + string.Join(", @", names) + ")"));
+                " (" + Fields(theFields, "{0}", ", ") + ") VALUES (" + Fields(theFields, "@{0}", ", ") + ")"));
         }
 
         public int Update(baToken theFields)
         {
-            List<string> sets = new List<string>();
-            foreach (baToken.baField field in theFields.Fields)
-                if (field != theFields.AutoField)
-                    sets.Add(field.Column.ColumnName + " = @" + field.Column.ColumnName);
-
             return Convert.ToInt32(Execute(theFields, false, "UPDATE " + theFields.TableName +
-                " SET " + string.Join(", ", sets) + KeyCondition(theFields)));
+                " SET " + Fields(theFields, "{0} = @{0}", ", ") + KeyCondition(theFields)));
         }
 
         public int Delete(baToken theFields)
@@ -128,14 +118,19 @@ namespace Framework.DAL
         //The key of the newest row whose fields hold the token's values
         public int Select(baToken theFields)
         {
-            List<string> conditions = new List<string>();
+            object key = Execute(theFields, true, "SELECT MAX(" + theFields.AutoField.Column.ColumnName + ") FROM " +
+                theFields.TableName + " WHERE " + Fields(theFields, "{0} IS @{0}", " AND "));
+            return key == DBNull.Value ? -1 : Convert.ToInt32(key);
+        }
+
+        //Each field but the key, in the format, joined by the separator
+        private string Fields(baToken theFields, string format, string separator)
+        {
+            List<string> parts = new List<string>();
             foreach (baToken.baField field in theFields.Fields)
                 if (field != theFields.AutoField)
-                    conditions.Add(field.Column.ColumnName + " IS @" + field.Column.ColumnName);
-
-            object key = Execute(theFields, true, "SELECT MAX(" + theFields.AutoField.Column.ColumnName + ") FROM " +
-                theFields.TableName + " WHERE " + string.Join(" AND ", conditions));
-            return key == DBNull.Value ? -1 : Convert.ToInt32(key);
+                    parts.Add(string.Format(format, field.Column.ColumnName));
+            return string.Join(separator, parts);
         }
 
         private string KeyCondition(baToken theFields)
