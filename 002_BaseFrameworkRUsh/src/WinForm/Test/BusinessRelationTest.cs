@@ -55,6 +55,22 @@ namespace Test
         }
 
         [Test]
+        public void A_Handler_Error_Reaches_InternalException_Or_Is_Thrown()
+        {
+            LookupForm form = new LookupForm();
+            form.BusinessRelation.MasterBeforeAddConfirmed += delegate { throw new System.InvalidOperationException("Handler"); };
+
+            Assert.Throws<baControllerException>(delegate { AddRoot(form); });
+
+            wiseException caught = null;
+            form.BusinessRelation.InternalException += delegate(object sender, BusinessRelationExceptionEventArgs e) { caught = e.AnException; };
+            AddRoot(form);
+
+            Assert.IsInstanceOf<System.InvalidOperationException>(caught.InnerException);
+            Assert.AreEqual(0, GeoRows());
+        }
+
+        [Test]
         public void A_Failed_Detail_Delete_Keeps_The_Row()
         {
             LookupForm form = new LookupForm();
