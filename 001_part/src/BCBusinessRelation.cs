@@ -164,7 +164,7 @@ namespace App.BusinessController
             catch(Exception cause)
             {
                 //The Controller Exception is considered as low-level Exception 
-                OnException(this, new BusinessRelationExceptionEventArgs(cause as Framework.Lib.wiseException ?? new Framework.Lib.wiseException(cause, MethodBase.GetCurrentMethod()), MethodBase.GetCurrentMethod()));
+                OnException(this, new BusinessRelationExceptionEventArgs(cause, MethodBase.GetCurrentMethod()));
             }
         }
 
@@ -198,7 +198,7 @@ namespace App.BusinessController
                 BindingRelation.MasterBindingManager.TransactionState = BindingRelation.MasterBindingManager.DefaultTransactionState;
                 
                 //The Controller Exception is considered as low-level Exception 
-                OnException(this, new BusinessRelationExceptionEventArgs(cause as Framework.Lib.wiseException ?? new Framework.Lib.wiseException(cause, MethodBase.GetCurrentMethod()), MethodBase.GetCurrentMethod()));
+                OnException(this, new BusinessRelationExceptionEventArgs(cause, MethodBase.GetCurrentMethod()));
             }
         }
 
@@ -234,7 +234,7 @@ namespace App.BusinessController
                 BindingRelation.MasterBindingManager.TransactionState = BindingRelation.MasterBindingManager.DefaultTransactionState;
 
                 //The Controller Exception is considered as low-level Exception 
-                OnException(this, new BusinessRelationExceptionEventArgs(cause as Framework.Lib.wiseException ?? new Framework.Lib.wiseException(cause, MethodBase.GetCurrentMethod()), MethodBase.GetCurrentMethod()));
+                OnException(this, new BusinessRelationExceptionEventArgs(cause, MethodBase.GetCurrentMethod()));
             }
         }        
         
@@ -270,7 +270,7 @@ namespace App.BusinessController
                 BindingRelation.MasterBindingManager.TransactionState = BindingRelation.MasterBindingManager.DefaultTransactionState;
 
                 //The Controller Exception is considered as low-level Exception 
-                OnException(this, new BusinessRelationExceptionEventArgs(cause as Framework.Lib.wiseException ?? new Framework.Lib.wiseException(cause, MethodBase.GetCurrentMethod()), MethodBase.GetCurrentMethod()));
+                OnException(this, new BusinessRelationExceptionEventArgs(cause, MethodBase.GetCurrentMethod()));
             }
         }
 
@@ -306,7 +306,7 @@ namespace App.BusinessController
             {
                 BindingRelation.DetailBindingManager.TransactionState = BindingRelation.DetailBindingManager.DefaultTransactionState;
 
-                OnException(this, new BusinessRelationExceptionEventArgs(cause as Framework.Lib.wiseException ?? new Framework.Lib.wiseException(cause, MethodBase.GetCurrentMethod()), MethodBase.GetCurrentMethod()));
+                OnException(this, new BusinessRelationExceptionEventArgs(cause, MethodBase.GetCurrentMethod()));
             }
         }
 
@@ -340,7 +340,7 @@ namespace App.BusinessController
             {
                 BindingRelation.DetailBindingManager.TransactionState = BindingRelation.DetailBindingManager.DefaultTransactionState;
 
-                OnException(this, new BusinessRelationExceptionEventArgs(cause as Framework.Lib.wiseException ?? new Framework.Lib.wiseException(cause, MethodBase.GetCurrentMethod()), MethodBase.GetCurrentMethod()));
+                OnException(this, new BusinessRelationExceptionEventArgs(cause, MethodBase.GetCurrentMethod()));
             }
         }        
         
@@ -374,7 +374,7 @@ namespace App.BusinessController
             {
                 BindingRelation.DetailBindingManager.TransactionState = BindingRelation.DetailBindingManager.DefaultTransactionState;
 
-                OnException(this, new BusinessRelationExceptionEventArgs(cause as Framework.Lib.wiseException ?? new Framework.Lib.wiseException(cause, MethodBase.GetCurrentMethod()), MethodBase.GetCurrentMethod()));
+                OnException(this, new BusinessRelationExceptionEventArgs(cause, MethodBase.GetCurrentMethod()));
             }
         }
 
@@ -390,7 +390,7 @@ namespace App.BusinessController
             {
                 BindingRelation.DetailBindingManager.TransactionState = BindingRelation.DetailBindingManager.DefaultTransactionState;
 
-                OnException(this, new BusinessRelationExceptionEventArgs(cause as Framework.Lib.wiseException ?? new Framework.Lib.wiseException(cause, MethodBase.GetCurrentMethod()), MethodBase.GetCurrentMethod()));
+                OnException(this, new BusinessRelationExceptionEventArgs(cause, MethodBase.GetCurrentMethod()));
             }
         }
 

@@ -14,9 +14,9 @@ namespace App.BusinessController
 
         }
 
-        public BusinessRelationExceptionEventArgs(Framework.Lib.wiseException anException, MethodBase theSource)
+        public BusinessRelationExceptionEventArgs(Exception anException, MethodBase theSource)
         {
-            _anException = anException;
+            _anException = anException as Framework.Lib.wiseException ?? new Framework.Lib.wiseException(anException, theSource);
             _theSource = theSource;
         }
 
